@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace CityBus
+{
+    public class CityBusSeatsRow : MonoBehaviour
+    {
+        public CityBusSeat[] seatsInRow;
+
+        /// <summary>
+        /// Throws on an empty row. The Last variants index Length - 1.
+        /// </summary>
+        public CityBusSeat GetFirstSeat()
+        {
+            return seatsInRow[0];
+        }
+
+        public Transform GetFirstSeatTransform()
+        {
+            return seatsInRow[0].transform;
+        }
+
+        public CityBusSeat GetLastSeat()
+        {
+            return seatsInRow[seatsInRow.Length - 1];
+        }
+
+        public Transform GetLastSeatTransform()
+        {
+            return seatsInRow[seatsInRow.Length - 1].transform;
+        }
+    }
+}
