@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class VehicleUpgradeMenuListener : MonoBehaviour
+{
+    /// <summary>
+    /// Coins still missing for the vehicle the player tried to buy.
+    /// </summary>
+    public static int CoinsNeeded;
+}
