@@ -49,14 +49,14 @@ namespace CityBus
             Vector3 beforeAngles = new Vector3(0.0f, oldValue, 0.0f);
             Vector3 afterAngles = new Vector3(0.0f, newValue, 0.0f);
 
-            // The swing takes about one second. The loop can exit below 1, so the final angle may
-            // fall short of newValue.
+            // The swing takes about one second and ends on newValue.
             while (timer < 1.0f)
             {
                 transform.localEulerAngles = Vector3.Lerp(beforeAngles, afterAngles, timer);
                 timer += Time.deltaTime;
                 yield return null;
             }
+            transform.localEulerAngles = afterAngles;
         }
     }
 }

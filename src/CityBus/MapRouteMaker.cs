@@ -107,8 +107,8 @@ namespace CityBus
                 if (i < routeMarkersLength)
                 {
                     // The last marker copies the previous rotation because it has no next marker
-                    // to face.
-                    if(i == routePositions.Count - 1)
+                    // to face; so does the last pooled marker of a longer route.
+                    if(i == routePositions.Count - 1 || i == routeMarkersLength - 1)
                     {
                         if(i == 0) //only 1 active route present
                         {
