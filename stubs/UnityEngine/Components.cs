@@ -51,7 +51,7 @@ namespace UnityEngine
     {
         Material instance;
         public bool enabled { get; set; } = true;
-        public Material material { get { return instance ?? (instance = new Material()); } set { instance = value; } }
+        public Material material { get { return instance ?? (instance = new Material()); } }
     }
 
     public class MeshRenderer : Renderer { }

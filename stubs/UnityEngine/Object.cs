@@ -29,8 +29,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)(Object)Host.Clone((GameObject)(Object)original); }
 
         public static T FindObjectOfType<T>() where T : Object { return Host.Find<T>(); }
-
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
     }
 #pragma warning restore 660, 661
 

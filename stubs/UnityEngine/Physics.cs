@@ -56,9 +56,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public float distance;
-        public Vector3 point;
         public Collider collider;
-        public Transform transform { get { return collider.transform; } }
     }
 
     public struct ContactPoint { public Vector3 point; }
@@ -103,7 +101,7 @@ namespace UnityEngine
                     far = Mathf.Min(far, Mathf.Max(t1, t2));
                 }
                 if (!inside && near <= far && (hitInfo.collider == null || near < hitInfo.distance))
-                    hitInfo = new RaycastHit { distance = near, point = ray.GetPoint(near), collider = collider };
+                    hitInfo = new RaycastHit { distance = near, collider = collider };
             }
             return hitInfo.collider != null;
         }

@@ -8,7 +8,7 @@ namespace UnityEngine
         public float x, y, z, w;
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             float h = angle * Mathf.Deg2Rad * 0.5f, s = Mathf.Sin(h);
             axis = axis.normalized;
@@ -34,11 +34,6 @@ namespace UnityEngine
         {
             float n = Dot(q, q);
             return n < 1e-12f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-        }
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            double n = Math.Sqrt(D(a, a) * D(b, b));
-            return n < 1e-12 ? 0f : (float)(2.0 * Math.Acos(Math.Min(Math.Abs(D(a, b)) / n, 1.0)) * 180.0 / Math.PI);
         }
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)

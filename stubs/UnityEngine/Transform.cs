@@ -17,7 +17,7 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
-        public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
+        internal Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
 
         public Vector3 position
         {
@@ -72,7 +72,5 @@ namespace UnityEngine
             Vector3 direction = worldPosition - position;
             if (direction.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(direction);
         }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
     }
 }
