@@ -18,7 +18,6 @@ public static class Program
     public static int Main()
     {
         scene = CityBusLevelScene.Build();
-        Application.logMessageReceived += (message, stackTrace, type) => Report();
         Host.RunUntil(() => Report() && CityBusStandsManager.instance.currentActiveBusStand != null, 5f);
 
         while (SingeltonBase<GameManager>.Instance.GetCurrentGameState() == GameManager.GameState.GAMEPLAY && activeStand != null)
@@ -30,7 +29,11 @@ public static class Program
             }
             Report();
             scene.hudMenu.Forward();                        // the player fast-forwards the stop
-            Host.RunUntil(() => Report() && !scene.frontDoor.IsOpened(), 120f);
+            if (!Host.RunUntil(() => Report() && !scene.frontDoor.IsOpened(), 120f))
+            {
+                Console.WriteLine("The doors did not close at " + activeStand.name);
+                return 1;
+            }
             Host.RunUntil(() => Report() && SingeltonBase<GameManager>.Instance.GetCurrentGameState() != GameManager.GameState.GAMEPLAY, 1.5f);
         }
 
@@ -46,7 +49,7 @@ public static class Program
     static bool Report()
     {
         CityBusStand stand = CityBusStandsManager.instance == null ? null : CityBusStandsManager.instance.currentActiveBusStand;
-        if (stand != activeStand && CityBusLevelManager.instance.currentActiveStandIndex < CityBusLevelManager.instance.currentLevel.activeStands.Length)
+        if (stand != activeStand)
         {
             activeStand = stand;
             Console.WriteLine("Stand activated: " + stand.name + " (HUD: " + scene.stopIndicator.stop1Label.text + " -> " + scene.stopIndicator.stop2Label.text + ")");
