@@ -35,8 +35,10 @@ namespace UnityEngine
             get
             {
                 foreach (GameObject go in Host.objects)
-                    if (go.inScene && go.activeInHierarchy && go.CompareTag("MainCamera") && go.GetComponent<Camera>() != null && go.GetComponent<Camera>().enabled)
-                        return go.GetComponent<Camera>();
+                {
+                    Camera camera = go.GetComponent<Camera>();
+                    if (go.inScene && go.activeInHierarchy && go.CompareTag("MainCamera") && camera != null && camera.enabled) return camera;
+                }
                 return null;
             }
         }

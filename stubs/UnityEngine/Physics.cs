@@ -13,9 +13,9 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = transform; t != null; t = t.parent)
-                    if (t.GetComponent<Rigidbody>() != null) return t.GetComponent<Rigidbody>();
-                return null;
+                Rigidbody body = null;
+                for (Transform t = transform; t != null && body == null; t = t.parent) body = t.GetComponent<Rigidbody>();
+                return body;
             }
         }
     }
