@@ -214,7 +214,8 @@ public class CityBusLevelTests : SceneTest
         scene.levelManager.Revive();
         Assert.Equal(GameManager.GameState.GAMEPLAY, State);
         Assert.True(scene.hud.activeSelf);
-        Host.Run(1.5f);
+        AssertBusDrivesAndDotsLightInTurn();
+        Host.Run(0.9f);
         scene.levelManager.ReviveWithHalfFuel();
         Host.Run(0.9f);
         Assert.Equal(GameManager.GameState.GAMEPLAY, State);
@@ -234,6 +235,20 @@ public class CityBusLevelTests : SceneTest
         Assert.False(scene.hud.activeSelf);
         Assert.True(scene.gameManager.stateScreens[(int)GameManager.GameState.CRASHED].activeSelf);
         Assert.False(scene.gameManager.stateScreens[(int)GameManager.GameState.LEVELOUTOFTIME].activeSelf);
+
+        scene.levelManager.ReviveWithHalfFuel();
+        AssertBusDrivesAndDotsLightInTurn();
+    }
+
+    void AssertBusDrivesAndDotsLightInTurn()
+    {
+        Assert.False(scene.busBody.isKinematic);
+        Assert.False(scene.bus.GetComponent<EVP.VehicleAudio>().muted);
+        BusStopIndicatorHandler indicator = scene.stopIndicator;
+        int Lit() { return System.Array.FindIndex(indicator.busStopDots, dot => dot.color.Equals(indicator.indicationColor)); }
+        int first = Lit();
+        Host.Run(0.6f);
+        Assert.Equal((first + 1) % 4, Lit());
     }
 
     [Fact]

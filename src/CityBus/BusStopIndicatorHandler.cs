@@ -27,11 +27,19 @@ namespace CityBus
         private void Start ()
         {
             UpdateTexts();
+        }
+
+        /// <summary>
+        /// Hiding the HUD ends the indication, so it starts again each time the handler is shown.
+        /// </summary>
+        private void OnEnable()
+        {
+            StopAllCoroutines();
             StartCoroutine(Indication());
         }
 
         /// <summary>
-        /// Runs for the object's lifetime. Each pass clears the colours and then shows the current
+        /// Runs while the handler is shown. Each pass clears the colours and then shows the current
         /// state, so only one highlight is visible at a time.
         /// </summary>
         private IEnumerator Indication()

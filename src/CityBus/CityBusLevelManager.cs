@@ -188,12 +188,14 @@ namespace CityBus
         }
 
         /// <summary>
-        /// Both revive methods re-arm isLevelPlaying so a later end event can fire again. Neither
-        /// clears isKinematic on the bus.
+        /// Both revive methods re-arm isLevelPlaying so a later end event can fire again, and give
+        /// the bus back its physics and sound.
         /// </summary>
         public void Revive()
         {
             isLevelPlaying = true;
+            BusConductor.instance.hud.target.GetComponent<Rigidbody>().isKinematic = false;
+            BusConductor.instance.hud.target.GetComponent<EVP.VehicleAudio>().MuteSound(false);
             SingeltonBase<GameManager>.Instance.ChangeState(GameManager.GameState.GAMEPLAY);
             SingeltonBase<SubMenusManager>.Instance.EnableHud();
             BusConductor.instance.hud.setFuelTime();
@@ -203,6 +205,8 @@ namespace CityBus
         public void ReviveWithHalfFuel()
         {
             isLevelPlaying = true;
+            BusConductor.instance.hud.target.GetComponent<Rigidbody>().isKinematic = false;
+            BusConductor.instance.hud.target.GetComponent<EVP.VehicleAudio>().MuteSound(false);
             SingeltonBase<GameManager>.Instance.ChangeState(GameManager.GameState.GAMEPLAY);
             SingeltonBase<SubMenusManager>.Instance.EnableHud();
             BusConductor.instance.hud.SetHalfFuelTime();

@@ -13,6 +13,8 @@ namespace UnityEngine
             return new Coroutine();
         }
 
+        public void StopAllCoroutines() { Host.StopRoutines(this); }
+
         public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.Call(this, methodName, Host.time + time)); }
     }
 
