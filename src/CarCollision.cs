@@ -33,8 +33,9 @@ public class CarCollision : MonoBehaviour
             if (running == false)
             {
                 ped.enabled = false;
-                // Points from the player towards the pedestrian, so it faces away.
+                // Points from the player towards the pedestrian on the ground plane, so it faces away.
                 var lookPos = animator.gameObject.transform.position - other.transform.position;
+                lookPos.y = 0;
                 animator.gameObject.transform.rotation = Quaternion.LookRotation(lookPos);
                 animator.SetFloat("Speed", 5.0f);                
                 running = true;

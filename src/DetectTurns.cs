@@ -30,7 +30,7 @@ public class DetectTurns : MonoBehaviour
 					// isMsgSent makes the tween start only once per sustained turn.
 					if (!isMsgSent)
 					{
-						HUDMenuEventListner.rightindiTween.enabled = true;
+						HUDMenuEventListner.leftindiTween.enabled = true;
 						isMsgSent = true;
 					}
 				}
@@ -39,7 +39,7 @@ public class DetectTurns : MonoBehaviour
 					isRightTurn = true;
 					if (!isMsgSent)
 					{
-						HUDMenuEventListner.leftindiTween.enabled = true;
+						HUDMenuEventListner.rightindiTween.enabled = true;
 						isMsgSent = true;
 					}
 				}

@@ -21,6 +21,7 @@ public class BusPartsTests : SceneTest
         Host.SetTouches(new Touch { position = new Vector2(640f, 360f) });
         Host.Frame();
         Assert.False(follow.enabled);
+        Host.Run(3f);
         Host.SetTouches(new Touch { position = new Vector2(640f, 360f), deltaPosition = new Vector2(5f, 0f) });
         Host.Run(5f);
         Assert.False(follow.enabled);

@@ -59,20 +59,20 @@ public class HudTests : SceneTest
         Host.Frame();
         vehicle.m_steerAngle = 20f;
         Host.Run(0.6f);
-        Assert.False(scene.hudMenu.leftIndicator.enabled);
-        Host.Run(0.2f);
-        Assert.True(scene.hudMenu.leftIndicator.enabled);
         Assert.False(scene.hudMenu.rightIndicator.enabled);
-        Host.Run(1.2f);
+        Host.Run(0.2f);
+        Assert.True(scene.hudMenu.rightIndicator.enabled);
         Assert.False(scene.hudMenu.leftIndicator.enabled);
+        Host.Run(1.2f);
+        Assert.False(scene.hudMenu.rightIndicator.enabled);
 
         vehicle.m_steerAngle = 5f;
         Host.Frame();
         vehicle.m_steerAngle = -20f;
         Host.Run(0.8f);
-        Assert.True(scene.hudMenu.rightIndicator.enabled);
+        Assert.True(scene.hudMenu.leftIndicator.enabled);
         scene.hudMenu.ResetIndicators();
-        Assert.False(scene.hudMenu.rightIndicator.enabled);
+        Assert.False(scene.hudMenu.leftIndicator.enabled);
     }
 
     [Fact]

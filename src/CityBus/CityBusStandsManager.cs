@@ -104,9 +104,10 @@ namespace CityBus
         #region Crash_Iniator
         public void CrashSpark(Vector3 onWorldPosition)
         {
-            // Resets the emitter so a new hit restarts the sparks. The earlier Invoke remains
-            // pending and may stop a fresh burst early.
+            // Resets the emitter so a new hit restarts the sparks, and cancels the earlier
+            // Invoke so that it does not stop a fresh burst early.
             DisableSparks();
+            CancelInvoke("DisableSparks");
 
             crashSparks.transform.position = onWorldPosition;
             crashSparks.Play();

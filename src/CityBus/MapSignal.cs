@@ -69,7 +69,7 @@ namespace CityBus {
 
             oldPath[allowedHops] = signalIndex;
             if (signalIndex == toSignalIndex) {
-                Debug.Log(oldPath.ToString());
+                Debug.Log(string.Join(", ", oldPath));
                 return true;
             }
 

@@ -66,7 +66,7 @@ namespace CityBus {
                     return;
                 }
             }
-            // Less than 1 pixel of total movement counts as idle; 4 seconds of idle frames give
+            // Less than 1 pixel of total movement counts as idle; 4 consecutive idle seconds give
             // control back to the camera controller.
             if(tempTouchesVec.sqrMagnitude < 1) {
                 unTouchTime += Time.deltaTime;
@@ -76,7 +76,7 @@ namespace CityBus {
                 }
             }
             else {
-
+                unTouchTime = 0;
             }
         }
 

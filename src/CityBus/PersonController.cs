@@ -216,8 +216,8 @@ namespace CityBus {
                 pathToBus[0] = busStandSeat.transform.position;
             }
             else if (pathToBus.Length > 1) {
-                // The path is reversed and its first point replaced by the seat, so it runs from
-                // the bus to the seat, e.g. [s,a,b] becomes [b,a,seat].
+                // The path is reversed, its last point (where the person stands) dropped and the
+                // seat added, so it runs from the bus to the seat, e.g. [s,a,b] becomes [a,s,seat].
                 Vector3[] tempVecArray = new Vector3[pathToBus.Length];
                 int ValuesToCopy = tempVecArray.Length - 1;
                 tempVecArray[ValuesToCopy] = busStandSeat.transform.position;

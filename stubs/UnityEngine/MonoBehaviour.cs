@@ -16,6 +16,8 @@ namespace UnityEngine
         public void StopAllCoroutines() { Host.StopRoutines(this); }
 
         public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.Call(this, methodName, Host.time + time)); }
+
+        public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(call => call.owner == this && call.method == methodName); }
     }
 
     public class YieldInstruction { }
