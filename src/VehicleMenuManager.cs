@@ -75,7 +75,7 @@ public class VehicleMenuManager : MonoBehaviour
 	{
         vehicles[currentVehicleIndex].vehicle.SetActive(false);
         // Wraps from the last vehicle back to the first. With 4 vehicles, index 3 becomes 0.
-        currentVehicleIndex = (currentVehicleIndex == vehicles.Length - 1) ? currentVehicleIndex = 0 : currentVehicleIndex + 1;
+        currentVehicleIndex = (currentVehicleIndex == vehicles.Length - 1) ? 0 : currentVehicleIndex + 1;
         UserPrefs.currentVehicle = currentVehicleIndex + 1;
         vehicles[currentVehicleIndex].vehicle.SetActive(true);
 		// Drops the platform to y -30 and eases it back to posy over 0.8 s. Previous uses -15 and
@@ -88,7 +88,7 @@ public class VehicleMenuManager : MonoBehaviour
 	public void PreviousVehicle()
 	{
         vehicles[currentVehicleIndex].vehicle.SetActive(false);
-        currentVehicleIndex = (currentVehicleIndex == 0) ? currentVehicleIndex = vehicles.Length - 1 : currentVehicleIndex - 1;
+        currentVehicleIndex = (currentVehicleIndex == 0) ? vehicles.Length - 1 : currentVehicleIndex - 1;
         UserPrefs.currentVehicle = currentVehicleIndex + 1;
         vehicles[currentVehicleIndex].vehicle.SetActive(true);
 		platform.transform.localPosition = new Vector3(platform.transform.localPosition.x, -15, platform.transform.localPosition.z);

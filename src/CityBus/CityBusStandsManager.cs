@@ -90,7 +90,7 @@ namespace CityBus
 
         public PersonController SpawnNewPerson(Transform location)
         {
-            GameObject passenger = GameObject.Instantiate(passengerPrefabs[Random.Range(0, passengerPrefabs.Length)]) as GameObject;
+            GameObject passenger = GameObject.Instantiate(passengerPrefabs[Random.Range(0, passengerPrefabs.Length)]);
             passenger.transform.position = location.position;
             // Adds a random yaw of ±30 degrees so passengers at the same stand don't all face the
             // same way.

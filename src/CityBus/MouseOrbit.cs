@@ -46,7 +46,6 @@ namespace CityBus {
         float unTouchTime = 0;
         // Update is called once per frame
         void Update() {
-            Touch[] tempTouches = Input.touches;
             Vector2 tempTouchesVec = Vector2.zero;
             // Summed drag of touches inside the centre area while orbiting.
             for (int i = 0; i < Input.touchCount; i++) {
