@@ -16,7 +16,7 @@ public class VehicleMenuManager : MonoBehaviour
     public MenuVehicle[] vehicles;
     public VehicleStats[] stats;
 
-    [HeaderAttribute("Vehicle Attributes")]
+    [Header("Vehicle Attributes")]
     public UISprite engineBar;
     public UISprite steerBar;
     public UISprite accelBar;
